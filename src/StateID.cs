@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace StateMachine
+{
+	public enum StateID
+	{
+		INTRO,
+		GAMEPLAY,
+		OVER
+	}
+}
