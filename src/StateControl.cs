@@ -42,7 +42,7 @@ namespace StateMachine
 		public void ChangeState(StateID newStateID, StartParameter parameter = null)
 		{
 			State newState;
-			if(newStateID != m_stateID &&
+			if((newStateID != m_stateID || m_state == null) &&
 			   m_states.TryGetValue(newStateID, out newState)
 			  )
 			{

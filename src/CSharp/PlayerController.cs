@@ -122,6 +122,7 @@ public class PlayerController : MonoBehaviour
 	{
 		shootConfig.bodyRigidbody.AddForce((Vector2)shootConfig.bodyRigidbody.transform.up * shootConfig.shootPower, ForceMode2D.Impulse);
 		shootConfig.shootParticles.enableEmission = true;
+		restrictions.allowShooting = false;
 		m_temporaryShootBlock = true;
         m_playerAnimator.StartShootPose();
 		if(shootConfig.shootAllowedIndicator != null) shootConfig.shootAllowedIndicator.enabled = false;

@@ -70,7 +70,7 @@ namespace CameraControl
             m_plannedMoveSequencer.Update();
             m_cameraModifiers.Apply();
             
-            BoundCameraToScene();
+            if (boundToScene) BoundCameraToScene();
 		}
 
         /// <summary>
