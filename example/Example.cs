@@ -158,9 +158,9 @@ public static class Example
 		{
 			return "Unknown command: " + line;
 		}
-		foreach(string keyName in keyNames)
+		foreach(KeyCode key in Enum.GetValues(typeof(KeyCode)))
 		{
-			Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), keyName), !hit && words.Contains(keyName, StringComparer.OrdinalIgnoreCase));
+			Input.SetKey(key, !hit && words.Contains(key.ToString(), StringComparer.OrdinalIgnoreCase));
 		}
 		if(hit)
 		{

@@ -16,11 +16,9 @@ public class GameTests
 		Host.Clear();
 	}
 
-	private static string Play(params string[] commands)
+	private static void Play(params string[] commands)
 	{
-		string report = null;
-		foreach(string command in commands) report = Example.Command(command);
-		return report;
+		foreach(string command in commands) Example.Command(command);
 	}
 
 	// the intro, then Z and M held over a second
