@@ -87,6 +87,7 @@ public static class Example
 
 		GameObject cameraGo = new GameObject("Main Camera");
 		cameraGo.tag = "MainCamera";
+		cameraGo.transform.position = new Vector3(0f, 0f, -10f);
 		cameraGo.AddComponent<Camera>();
 		cameraGo.AddComponent<AudioListener>();
 		CameraControl.CameraControl cameraControl = cameraGo.AddComponent<CameraControl.CameraControl>();
@@ -228,7 +229,7 @@ public static class Example
 		Transform body = GameObject.Find("Player").transform.FindChild("playerBody");
 		report += " body=" + body.position.ToVector2() + " speed=" + body.rigidbody2D.velocity.magnitude.ToString("F1", CultureInfo.InvariantCulture);
 		report += " legs=[" + string.Join(" ", body.Cast<Transform>().Where(limb => limb.rigidbody2D != null).Select(limb => limb.localEulerAngles.z.ToString("F0", CultureInfo.InvariantCulture))) + "]";
-		report += " camera=" + Camera.main.transform.position.ToVector2();
+		report += " camera=" + Camera.main.transform.position.ToVector2() + " depth=" + Camera.main.transform.position.z.ToString("F0", CultureInfo.InvariantCulture);
 		report += " sounds=[" + string.Join(" ", AudioManager.Get().transform.Cast<Transform>().Select(sound => sound.audio.clip.name)) + "]";
 		return report + " obstacles=" + GameObject.FindGameObjectsWithTag("obstacle").Length;
 	}

@@ -125,7 +125,7 @@ public class GameTests
 		StartGameplay();
 		PlayerController player = Find<PlayerController>("Player");
 		Rigidbody2D body = player.shootConfig.bodyRigidbody;
-		Play("1 Space");
+		Play("1 Space", "1");
 		Assert.Equal(15f, body.velocity.y, 3);
 		Assert.True(player.shootConfig.shootParticles.enableEmission);
 		Assert.Contains("stars", Sounds());
@@ -134,15 +134,17 @@ public class GameTests
 		Play("10");
 		Assert.False(player.shootConfig.shootParticles.enableEmission);
 
-		Play("1 Space");
+		Play("1 Space", "1");
 		Assert.Equal(15f, body.velocity.y, 3);
 		Play("hit Vase 10", "hit Chandelier 10");
 		Assert.False(player.shootConfig.shootAllowedIndicator.enabled);
 		Play("hit Wardrobe 10");
 		Assert.True(player.shootConfig.shootAllowedIndicator.enabled);
 		Vector2 before = body.velocity;
-		Play("1 Space");
+		Play("1 Space", "1");
 		Assert.Equal(before.y + 15f, body.velocity.y, 3);
+		Play("200");
+		Assert.False(player.restrictions.allowShooting);
 	}
 
 	[Fact]
@@ -280,10 +282,13 @@ public class GameTests
 		AudioManager.Sound bang = audio.PlaySound("bang", new AudioManager.SoundConfig { loop = true });
 		audio.globalPitch = 2f;
 		Assert.Equal(2f, bang.source.pitch);
+		audio.globalPitch = 0.5f;
+		audio.PlaySound("stars");
 		Play("110");
 		Assert.Contains("glass", Sounds());
 		Play("15");
 		Assert.DoesNotContain("glass", Sounds());
+		Assert.Contains("stars", Sounds());
 		Assert.Contains("bang", Sounds());
 		audio.RemoveSound(bang);
 		Play("1");
@@ -318,6 +323,7 @@ public class GameTests
 	{
 		Rigidbody2D target = new GameObject("target").AddComponent<Rigidbody2D>();
 		CameraControl.CameraControl cameraControl = NewCameraControl(target.transform);
+		cameraControl.transform.position = new Vector3(0f, 0f, -10f);
 		cameraControl.followingConfig.allowFovChange = true;
 		target.velocity = new Vector2(3f, 0f);
 		Frames(60);
@@ -329,11 +335,13 @@ public class GameTests
 		cameraControl.sceneRect = new Rect(-20f, -12f, 40f, 24f);
 		Frames(2);
 		Assert.Equal(100f, cameraControl.transform.position.x);
+		Assert.Equal(-10f, cameraControl.transform.position.z);
 		cameraControl.boundToScene = true;
 		Frames(2);
 		Rect view = cameraControl.GetWorldRect();
 		Assert.Equal(20f, view.xMax, 2);
 		Assert.True(view.height <= 24f);
+		Assert.Equal(-10f, cameraControl.transform.position.z);
 	}
 
 	[Fact]
@@ -431,6 +439,8 @@ public class GameTests
 		RectTransform rect = (RectTransform)canvas.transform;
 		Assert.Equal(Vector2.one, rect.anchorMax);
 		Assert.Equal(Vector2.zero, rect.anchorMin);
+		Host.Clear();
+		Assert.True(CanvasManager.Get(CanvasType.GAMEPLAY) != null);
 	}
 
 	[Fact]

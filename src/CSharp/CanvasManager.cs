@@ -10,7 +10,7 @@ public static class CanvasManager
 	public static Canvas Get(CanvasType type)
 	{
 		Canvas ret;
-		if (m_canvases.TryGetValue(type, out ret))
+		if (m_canvases.TryGetValue(type, out ret) && ret != null)
 		{
 			return ret;
 		}
@@ -32,7 +32,7 @@ public static class CanvasManager
 		rect.anchorMin = Vector2.zero;
 		rect.anchorMax = Vector2.one;
 
-		m_canvases.Add(type, canvas);
+		m_canvases[type] = canvas;
 
 		return canvas;
 	}

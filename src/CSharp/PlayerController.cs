@@ -54,6 +54,7 @@ public class PlayerController : MonoBehaviour
 	private PlayerAnimatorBehaviour m_playerAnimator;
 
 	bool zerowanie = false;
+	private bool m_shootKeyDown = false;
 
 	private void Awake()
 	{
@@ -67,11 +68,12 @@ public class PlayerController : MonoBehaviour
 	{
 		UpdateRestrictions();
 		UpdateControl();
-		if(Input.GetKeyDown(MonoBehaviourSingleton<Settings>.Get().inputSettings.shootKey) &&
+		if(m_shootKeyDown &&
 		   restrictions.allowShooting)
 		{
 			ShootStart();
 		}
+		m_shootKeyDown = false;
 
 		if(m_temporaryShootBlock)
 		{
@@ -82,6 +84,12 @@ public class PlayerController : MonoBehaviour
 		{
 			zerowanie = !zerowanie;
 		}
+	}
+
+	// a key press lasts one frame, which may run no physics step or several: it is kept for the next step
+	private void Update()
+	{
+		m_shootKeyDown |= Input.GetKeyDown(MonoBehaviourSingleton<Settings>.Get().inputSettings.shootKey);
 	}
 
 	private void UpdateRestrictions()

@@ -60,7 +60,7 @@ namespace StateMachine
 			if(m_lastMultiplier != Points.multiplier)
 			{
 				m_lastMultiplier = Points.multiplier;
-				if(m_lastMultiplier % MonoBehaviourSingleton<Settings>.Get().pointsSettings.multiplierCountToAllowShooting == 0)
+				if(m_lastMultiplier > 0 && m_lastMultiplier % MonoBehaviourSingleton<Settings>.Get().pointsSettings.multiplierCountToAllowShooting == 0)
 				{
 					m_playerController.AllowShoot();
 				}

@@ -112,7 +112,7 @@ namespace CameraControl
                 final.y = sceneRect.yMax - final.height;
             }
 
-            transform.localPosition = final.center;
+            transform.localPosition = (Vector3)final.center + new Vector3(0, 0, transform.localPosition.z);
         }
 
         /// <summary>
@@ -626,7 +626,7 @@ namespace CameraControl
                     item.Start(m_cameraModifiers.basePosition.ToVector2());
                 }
                 item.UpdateMove(Time.deltaTime);
-                m_cameraModifiers.basePosition = item.GetCurrentPosition();
+                m_cameraModifiers.basePosition = (Vector3)item.GetCurrentPosition() + new Vector3(0, 0, m_cameraModifiers.basePosition.z);
             }
         }
     }

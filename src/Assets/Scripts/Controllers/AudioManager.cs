@@ -177,7 +177,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
 			source = soundGo.audio,
 			destroyTime = config.loop ? 
                 float.PositiveInfinity :
-                Time.realtimeSinceStartup + clip.length * soundGo.audio.pitch + 1
+                Time.realtimeSinceStartup + clip.length / soundGo.audio.pitch + 1
 		};
 		
 		sounds.Add(sound);
