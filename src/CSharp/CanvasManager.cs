@@ -20,9 +20,8 @@ public static class CanvasManager
 
 	private static Canvas CreateCanvasOfType(CanvasType type)
 	{
-		Canvas canvas = null;
 		GameObject canvasGo = new GameObject("Canvas " + type.ToString().ToLower());
-		canvas = canvasGo.AddComponent<Canvas>();
+		Canvas canvas = canvasGo.AddComponent<Canvas>();
 		canvas.renderMode = RenderMode.ScreenSpaceOverlay;
 		canvasGo.AddComponent<GraphicRaycaster>();
 

@@ -7,7 +7,7 @@ public class PlayerAnimatorBehaviour : MonoBehaviour
 	public MinMax poseDuration = new MinMax(2f, 4f);
 	public int poseCount = 3;
 
-	private float nextChangeTime = default(float);
+	private float nextChangeTime;
 
 	private void Awake()
 	{

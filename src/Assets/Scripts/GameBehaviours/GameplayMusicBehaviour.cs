@@ -81,7 +81,6 @@ public class GameplayMusicBehaviour : MonoBehaviourSingleton<GameplayMusicBehavi
         foreach (GameplayAudioClip value in gameplayAudioClips)
         { 
             float minM = value.multiplierAddMinMax.Clamp(m_multiplier);
-            float minDM = value.multiplierSubMinMax.Clamp(m_multiplier);
 
             value.generatedSound.source.volume = minM.MapRange(value.multiplierAddMinMax,
 		            value.volumeMinMax);
