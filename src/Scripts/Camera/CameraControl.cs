@@ -780,8 +780,7 @@ namespace CameraControl
         public override void UpdateShake(float deltaTime)
         {
             m_duration -= deltaTime;
-            float number = Mathfx.Bounce((m_baseDuration - m_duration) / m_baseDuration) * m_power;
-            state.fovOffset = number;
+            state.fovOffset = Mathfx.Bounce((m_baseDuration - m_duration) / m_baseDuration) * m_power;
         }
     }
 
