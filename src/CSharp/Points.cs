@@ -16,7 +16,7 @@ public static class Points
 		set
 		{
             m_multiplier = value;
-            bottomBar.SetMultiplier(Mathf.RoundToInt(m_multiplier));
+            bottomBar.SetMultiplier(m_multiplier);
             MonoBehaviourSingleton<GameplayMusicBehaviour>.Get().SetDestinedMultiplier(m_multiplier);
 		}
 	}
@@ -56,7 +56,7 @@ public static class Points
 		int obstaclesAdded = Mathf.RoundToInt(points);
 		m_obstaclesCount -= obstaclesAdded;
 
-		int gainedPoints = Mathf.RoundToInt(obstaclesAdded * m_multiplier);
+		int gainedPoints = obstaclesAdded * m_multiplier;
 		m_points += gainedPoints;
 
 		UpdateBar();
@@ -77,7 +77,7 @@ public static class Points
 	{
 		bottomBar.SetPoints(m_points);
 		bottomBar.NewPoints(m_points);
-        bottomBar.SetDestroyPercentage(1f - ((float)m_obstaclesCount / (float)m_startObstaclesCount));
+        bottomBar.SetDestroyPercentage(1f - ((float)m_obstaclesCount / m_startObstaclesCount));
     }
 
 	private static void ClearBar()

@@ -45,7 +45,7 @@ namespace StateMachine
 			bodyTransform.rigidbody2D.fixedAngle = true;
 
 			m_dropTimeStart = Time.time;
-			m_dropStartDistance = Vector2.Distance(m_joint.transform.position, bodyTransform.transform.position);
+			m_dropStartDistance = Vector2.Distance(m_joint.transform.position, bodyTransform.position);
 			m_dropDestination = m_dropStartDistance + MonoBehaviourSingleton<Settings>.Get().tutorialSettings.droppingLength;
 
 			MonoBehaviourSingleton<GameplayMusicBehaviour>.Get().StartMusic();

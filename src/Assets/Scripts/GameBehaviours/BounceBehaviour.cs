@@ -12,7 +12,7 @@ public class BounceBehaviour : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D col)
     {
-        if ((1 << col.collider.gameObject.layer & (int) layerMask) != 0)
+        if ((1 << col.collider.gameObject.layer & layerMask) != 0)
         {
             Transform followTransform = (bounceSelf ? transform : col.collider.transform);
             while (followTransform != null)
