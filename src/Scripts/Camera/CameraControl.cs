@@ -465,13 +465,13 @@ namespace CameraControl
             Rect rect = new Rect();
 
             // actual worldspace magic
-            Vector2 interrogationBase =
-                camera.ScreenToWorldPoint(new Vector3(0, 0, 0));
+            Vector2 bottomLeft =
+                camera.ScreenToWorldPoint(Vector3.zero);
 
-            Vector2 interrogationSize =
-                (camera.transform.position.ToVector2() - interrogationBase) * 2;
+            Vector2 size =
+                (camera.transform.position.ToVector2() - bottomLeft) * 2;
 
-            rect.size = interrogationSize;
+            rect.size = size;
             rect.center = camera.transform.position;
 
             return rect;

@@ -137,7 +137,7 @@ public class AudioManager : MonoBehaviourSingleton<AudioManager>
     /// </summary>
 	private Sound CreateSound(AudioClip clip, SoundConfig config)
 	{
-        Vector2 objectPosition = config.where == null ? new Vector2(0, 0) : config.where.Value;
+        Vector2 objectPosition = config.where == null ? Vector2.zero : config.where.Value;
         Transform soundGo = (Instantiate(soundPrefab, objectPosition, new Quaternion()) as GameObject).transform;
         soundGo.gameObject.name = "sound " + clip.name;
 		soundGo.parent = transform;
