@@ -35,14 +35,11 @@ namespace StateMachine
             {
                 obstaclesCount += Mathf.RoundToInt(ob.minPlayerSpeedToDestroy);
 
-                if (ob != null)
+                foreach (SimpleObstacleBehaviour.ChildConfig childConfig in ob.virtualChilds)
                 {
-                    foreach (SimpleObstacleBehaviour.ChildConfig childConfig in ob.virtualChilds)
+                    if (childConfig.prefab != null)
                     {
-                        if (childConfig.prefab != null)
-                        {
-                            CountObstacle(ref obstaclesCount, childConfig.prefab);
-                        }
+                        CountObstacle(ref obstaclesCount, childConfig.prefab);
                     }
                 }
                 Collider2D[] colliders = ob.GetComponents<Collider2D>();
